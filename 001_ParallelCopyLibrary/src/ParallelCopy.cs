@@ -1,0 +1,87 @@
+using System.IO;
+using System.Threading;
+using System.Collections.Generic;
+using System;
+
+
+namespace ParallelCopyLibrary {
+    public class ParallelCopy {
+        public static bool StartCopyingThisFolder(string SourcePath, List<string> DestinationPaths) {
+            ThreadStart threadStart = new ThreadStart(() => {
+                CopyThisFolder(SourcePath, DestinationPaths);
+            });
+            Thread myThread = new Thread(threadStart);
+            myThread.Start();
+            while (!myThread.IsAlive) ;
+            // The caller blocks until the copy ends, so it runs synchronously despite the worker
+            // thread.
+            myThread.Join();
+
+            return true;
+        }
+        private static void CopyThisFolder(string SourcePath, List<string> DestinationPaths) {
+            string[] allFilesInSource = Directory.GetFiles(SourcePath, "*", SearchOption.AllDirectories);
+            List<string> newDestinationPaths = new List<string>();
+            foreach(string entry in allFilesInSource) 
+            {
+                newDestinationPaths.Clear();
+                foreach(string d in DestinationPaths) 
+                {
+                    // Each target is the full destination path with the source-relative part
+                    // appended, dropping the separator after SourcePath; for source C:\a and file
+                    // C:\a\b\x.txt, destination D:\out gives D:\outb\x.txt, so a destination needs
+                    // its own trailing separator.
+                    newDestinationPaths.Add(Path.GetFullPath(d) + entry.Remove(0, SourcePath.Length+1));
+                }
+                CopyTheseFile(entry, newDestinationPaths);
+            }
+        }
+        public static bool StartCopyingThisFile(string SourcePath, List<string> DestinationPaths) {
+            ThreadStart threadStart = new ThreadStart(() => {
+                CopyTheseFile(SourcePath, DestinationPaths);
+            });
+            Thread myThread = new Thread(threadStart);
+            myThread.Start();
+            while (!myThread.IsAlive) ;
+            myThread.Join();
+
+            return true;
+        }
+        private static void CopyTheseFile(string SourcePath, List<string> DestinationPaths) {
+            FileStream sourceFileStream = File.OpenRead(SourcePath.ToString());
+            List<FileStream> destinationFileStreams = new List<FileStream>();
+            for (int i = 0; i < DestinationPaths.Count; ++i) {
+                try {
+                    destinationFileStreams.Add(new FileStream(DestinationPaths[i], FileMode.Create));
+                } catch {
+                    // A failed open is taken to mean the folder is missing; the folder is created
+                    // and the open retried once, and a second failure propagates.
+                    Directory.CreateDirectory(Path.GetDirectoryName(DestinationPaths[i]));
+                    destinationFileStreams.Add(new FileStream(DestinationPaths[i], FileMode.Create));
+                }
+            }
+            int bufferSize = 1024 * 512;
+            int numberOfReadBytes = 0;
+
+            byte[] buffer = new byte[bufferSize];
+            try {
+                // Each chunk of up to 512 KB is read once and written to every target before the
+                // next read, so all targets grow in step.
+                while ((numberOfReadBytes = sourceFileStream.Read(buffer, 0, bufferSize)) != 0) {
+                    foreach (FileStream fs in destinationFileStreams) {
+                        fs.Write(buffer, 0, numberOfReadBytes);
+                    }
+                }
+            } catch{
+                // Any read or write failure surfaces as this one exception, without the original
+                // error; the finally block still closes every stream.
+                throw new Exception("Unable To Copy, Operation Unsuccesful");
+            } finally {
+                sourceFileStream.Dispose();
+                foreach (FileStream fs in destinationFileStreams) {
+                    fs.Dispose();
+                }
+            }
+        }
+    }
+}
