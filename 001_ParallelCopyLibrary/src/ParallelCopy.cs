@@ -27,11 +27,10 @@ namespace ParallelCopyLibrary {
                 newDestinationPaths.Clear();
                 foreach(string d in DestinationPaths) 
                 {
-                    // Each target is the full destination path with the source-relative part
-                    // appended, dropping the separator after SourcePath; for source C:\a and file
-                    // C:\a\b\x.txt, destination D:\out gives D:\outb\x.txt, so a destination needs
-                    // its own trailing separator.
-                    newDestinationPaths.Add(Path.GetFullPath(d) + entry.Remove(0, SourcePath.Length+1));
+                    // Each target is the full destination path joined with the source-relative
+                    // part; for source C:\a and file C:\a\b\x.txt, destination D:\out gives
+                    // D:\out\b\x.txt.
+                    newDestinationPaths.Add(Path.Combine(Path.GetFullPath(d), entry.Remove(0, SourcePath.Length+1)));
                 }
                 CopyTheseFile(entry, newDestinationPaths);
             }
