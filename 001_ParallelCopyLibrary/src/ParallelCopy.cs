@@ -12,7 +12,6 @@ namespace ParallelCopyLibrary {
             });
             Thread myThread = new Thread(threadStart);
             myThread.Start();
-            while (!myThread.IsAlive) ;
             // The caller blocks until the copy ends, so it runs synchronously despite the worker
             // thread.
             myThread.Join();
@@ -41,7 +40,6 @@ namespace ParallelCopyLibrary {
             });
             Thread myThread = new Thread(threadStart);
             myThread.Start();
-            while (!myThread.IsAlive) ;
             myThread.Join();
 
             return true;

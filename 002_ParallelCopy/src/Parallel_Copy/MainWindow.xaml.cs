@@ -172,11 +172,6 @@ namespace Parallel_Copy
                     ThreadStart start = () => CopyTheseFile(SourcePath, DestPaths, NumberOfDestinations);
                     Thread thread = new Thread(start);
                     thread.Start();
-                    // Waits until the worker is running before the buttons are disabled.
-                    while (thread.IsAlive != true)
-                    {
-                        //Loop
-                    }
                     StartButton.IsEnabled = false;
                     AddDestinationButton.IsEnabled = false;
                     SelectFileButton.IsEnabled = false;
@@ -224,10 +219,6 @@ namespace Parallel_Copy
                     // next Clear changes it.
                     Thread thread = new Thread(start1);
                     thread.Start();
-                    while (thread.IsAlive != true)
-                    {
-                        //Loop
-                    }
                     StartButton.IsEnabled = false;
                     AddDestinationButton.IsEnabled = false;
                     SelectFileButton.IsEnabled = false;
