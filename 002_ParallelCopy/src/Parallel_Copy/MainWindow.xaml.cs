@@ -104,7 +104,7 @@ namespace Parallel_Copy
                         DestinationList.Items.Add(fbd.SelectedPath.ToString());
                         fbd.Dispose();
                         NumberOfDestinations++;
-                        if (NumberOfDestinations > 4 || NumberOfDestinations > 4)
+                        if (NumberOfDestinations > 4 || NumberOfDestinations == 4)
                             MessageBox.Show("It's Recommended That You Close Any Other Operating Applications First.");
 
 
@@ -145,9 +145,8 @@ namespace Parallel_Copy
             {
                 DestinationList.Items.Remove(DestinationList.SelectedItem.ToString());
                 NumberOfDestinations--;
-                // True for any count of zero or more, so Start is disabled after every removal
-                // until Add enables it again.
-                if (NumberOfDestinations == 0 || NumberOfDestinations > 0)
+                // Start is disabled once no destination is left, until Add enables it again.
+                if (NumberOfDestinations == 0 || NumberOfDestinations < 0)
                 {
                     StartButton.IsEnabled = false;
                 }
