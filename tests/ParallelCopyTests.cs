@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using ParallelCopyLibrary;
+using Xunit;
+
+namespace ParallelCopyLibrary.Tests {
+    public class ParallelCopyTests : IDisposable {
+        private readonly string root = Path.Combine(Path.GetTempPath(), "ParallelCopyTests-" + Guid.NewGuid());
+
+        public ParallelCopyTests() {
+            Directory.CreateDirectory(root);
+        }
+
+        public void Dispose() {
+            Directory.Delete(root, true);
+        }
+
+        [Fact]
+        public void FileLargerThanOneBlockIsCopiedToEveryDestination() {
+            byte[] content = new byte[1300000];
+            new Random(1).NextBytes(content);
+            string source = Path.Combine(root, "source.bin");
+            File.WriteAllBytes(source, content);
+            List<string> destinations = new List<string> {
+                Path.Combine(root, "first.bin"),
+                Path.Combine(root, "missing", "second.bin")
+            };
+
+            Assert.True(ParallelCopy.StartCopyingThisFile(source, destinations));
+
+            foreach (string d in destinations) {
+                Assert.Equal(content, File.ReadAllBytes(d));
+            }
+        }
+
+        [Fact]
+        public void FolderTreeIsCopiedInsideEveryDestination() {
+            string source = Path.Combine(root, "src");
+            Directory.CreateDirectory(Path.Combine(source, "sub"));
+            File.WriteAllText(Path.Combine(source, "a.txt"), "a");
+            File.WriteAllText(Path.Combine(source, "sub", "b.txt"), "b");
+            List<string> destinations = new List<string> { Path.Combine(root, "d1"), Path.Combine(root, "d2") };
+
+            Assert.True(ParallelCopy.StartCopyingThisFolder(source, destinations));
+
+            foreach (string d in destinations) {
+                Assert.Equal("a", File.ReadAllText(Path.Combine(d, "a.txt")));
+                Assert.Equal("b", File.ReadAllText(Path.Combine(d, "sub", "b.txt")));
+            }
+        }
+    }
+}
