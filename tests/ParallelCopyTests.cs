@@ -34,20 +34,32 @@ namespace ParallelCopyLibrary.Tests {
             }
         }
 
-        [Fact]
-        public void FolderTreeIsCopiedInsideEveryDestination() {
+        [Theory]
+        [InlineData("")]
+        [InlineData("/")]
+        public void FolderTreeIsCopiedInsideEveryDestination(string trailingSeparator) {
             string source = Path.Combine(root, "src");
             Directory.CreateDirectory(Path.Combine(source, "sub"));
             File.WriteAllText(Path.Combine(source, "a.txt"), "a");
             File.WriteAllText(Path.Combine(source, "sub", "b.txt"), "b");
             List<string> destinations = new List<string> { Path.Combine(root, "d1"), Path.Combine(root, "d2") };
 
-            Assert.True(ParallelCopy.StartCopyingThisFolder(source, destinations));
+            Assert.True(ParallelCopy.StartCopyingThisFolder(source + trailingSeparator, destinations));
 
             foreach (string d in destinations) {
                 Assert.Equal("a", File.ReadAllText(Path.Combine(d, "a.txt")));
                 Assert.Equal("b", File.ReadAllText(Path.Combine(d, "sub", "b.txt")));
             }
+        }
+
+        [Fact]
+        public void CopyErrorReachesTheCaller() {
+            string missing = Path.Combine(root, "missing");
+            List<string> destinations = new List<string> { Path.Combine(root, "d1") };
+
+            Exception error = Assert.Throws<Exception>(() => ParallelCopy.StartCopyingThisFile(missing, destinations));
+            Assert.IsType<FileNotFoundException>(error.InnerException);
+            Assert.Throws<DirectoryNotFoundException>(() => ParallelCopy.StartCopyingThisFolder(missing, destinations));
         }
     }
 }

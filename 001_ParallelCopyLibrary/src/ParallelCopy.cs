@@ -7,14 +7,22 @@ using System;
 namespace ParallelCopyLibrary {
     public class ParallelCopy {
         public static bool StartCopyingThisFolder(string SourcePath, List<string> DestinationPaths) {
+            Exception error = null;
             ThreadStart threadStart = new ThreadStart(() => {
-                CopyThisFolder(SourcePath, DestinationPaths);
+                try {
+                    CopyThisFolder(SourcePath, DestinationPaths);
+                } catch (Exception e) {
+                    error = e;
+                }
             });
             Thread myThread = new Thread(threadStart);
             myThread.Start();
             // The caller blocks until the copy ends, so it runs synchronously despite the worker
-            // thread.
+            // thread; an error on the worker is thrown again here, to the caller.
             myThread.Join();
+            if (error != null) {
+                throw error;
+            }
 
             return true;
         }
@@ -29,39 +37,48 @@ namespace ParallelCopyLibrary {
                     // Each target is the full destination path joined with the source-relative
                     // part; for source C:\a and file C:\a\b\x.txt, destination D:\out gives
                     // D:\out\b\x.txt.
-                    newDestinationPaths.Add(Path.Combine(Path.GetFullPath(d), entry.Remove(0, SourcePath.Length+1)));
+                    newDestinationPaths.Add(Path.Combine(Path.GetFullPath(d), entry.Remove(0, SourcePath.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar).Length+1)));
                 }
                 CopyTheseFile(entry, newDestinationPaths);
             }
         }
         public static bool StartCopyingThisFile(string SourcePath, List<string> DestinationPaths) {
+            Exception error = null;
             ThreadStart threadStart = new ThreadStart(() => {
-                CopyTheseFile(SourcePath, DestinationPaths);
+                try {
+                    CopyTheseFile(SourcePath, DestinationPaths);
+                } catch (Exception e) {
+                    error = e;
+                }
             });
             Thread myThread = new Thread(threadStart);
             myThread.Start();
             myThread.Join();
+            if (error != null) {
+                throw error;
+            }
 
             return true;
         }
         private static void CopyTheseFile(string SourcePath, List<string> DestinationPaths) {
-            FileStream sourceFileStream = File.OpenRead(SourcePath.ToString());
+            FileStream sourceFileStream = null;
             List<FileStream> destinationFileStreams = new List<FileStream>();
-            for (int i = 0; i < DestinationPaths.Count; ++i) {
-                try {
-                    destinationFileStreams.Add(new FileStream(DestinationPaths[i], FileMode.Create));
-                } catch {
-                    // A failed open is taken to mean the folder is missing; the folder is created
-                    // and the open retried once, and a second failure propagates.
-                    Directory.CreateDirectory(Path.GetDirectoryName(DestinationPaths[i]));
-                    destinationFileStreams.Add(new FileStream(DestinationPaths[i], FileMode.Create));
-                }
-            }
-            int bufferSize = 1024 * 512;
-            int numberOfReadBytes = 0;
-
-            byte[] buffer = new byte[bufferSize];
             try {
+                sourceFileStream = File.OpenRead(SourcePath.ToString());
+                for (int i = 0; i < DestinationPaths.Count; ++i) {
+                    try {
+                        destinationFileStreams.Add(new FileStream(DestinationPaths[i], FileMode.Create));
+                    } catch {
+                        // A failed open is taken to mean the folder is missing; the folder is created
+                        // and the open retried once, and a second failure propagates.
+                        Directory.CreateDirectory(Path.GetDirectoryName(DestinationPaths[i]));
+                        destinationFileStreams.Add(new FileStream(DestinationPaths[i], FileMode.Create));
+                    }
+                }
+                int bufferSize = 1024 * 512;
+                int numberOfReadBytes = 0;
+
+                byte[] buffer = new byte[bufferSize];
                 // Each chunk of up to 512 KB is read once and written to every target before the
                 // next read, so all targets grow in step.
                 while ((numberOfReadBytes = sourceFileStream.Read(buffer, 0, bufferSize)) != 0) {
@@ -69,12 +86,12 @@ namespace ParallelCopyLibrary {
                         fs.Write(buffer, 0, numberOfReadBytes);
                     }
                 }
-            } catch{
-                // Any read or write failure surfaces as this one exception, without the original
-                // error; the finally block still closes every stream.
-                throw new Exception("Unable To Copy, Operation Unsuccesful");
+            } catch (Exception e) {
+                // Any open, read or write failure surfaces as this one exception, with the original
+                // error inside; the finally block still closes every opened stream.
+                throw new Exception("Unable To Copy, Operation Unsuccesful", e);
             } finally {
-                sourceFileStream.Dispose();
+                sourceFileStream?.Dispose();
                 foreach (FileStream fs in destinationFileStreams) {
                     fs.Dispose();
                 }
