@@ -56,6 +56,7 @@ namespace Parallel_Copy
                 SourcePathTextBox.Text = SourcePath.ToString();
                 AddDestinationButton.IsEnabled = true;
                 RemoveDestination.IsEnabled = true;
+                DestinationList.Items.Clear();
                 NumberOfDestinations = 0;
             }
             else
@@ -78,6 +79,7 @@ namespace Parallel_Copy
                 // path.
                 UserSelectedFolder = fbd.SelectedPath.ToString();
                 fbd.Dispose();
+                DestinationList.Items.Clear();
                 NumberOfDestinations = 0;
             }
             else
@@ -168,7 +170,8 @@ namespace Parallel_Copy
                     }
 
                     //Copy
-                    ThreadStart start = () => CopyTheseFile(SourcePath, DestPaths, NumberOfDestinations);
+                    bool Copied = false;
+                    ThreadStart start = () => Copied = CopyTheseFile(SourcePath, DestPaths, NumberOfDestinations);
                     Thread thread = new Thread(start);
                     thread.Start();
                     StartButton.IsEnabled = false;
@@ -182,7 +185,9 @@ namespace Parallel_Copy
                     AddDestinationButton.IsEnabled = true;
                     SelectFileButton.IsEnabled = true;
                     SelectFolderButton.IsEnabled = true;
-                    MessageBox.Show("Done!");
+                    // A failed copy has already shown its error.
+                    if (Copied)
+                        MessageBox.Show("Done!");
                 }
                 catch (Exception ex)
                 {
@@ -193,7 +198,19 @@ namespace Parallel_Copy
             {
                 // Includes files in all subfolders. An empty folder gives a maximum of 0 and the
                 // loop does not run.
-                var Files = Directory.GetFiles(SourcePath, "*", SearchOption.AllDirectories);
+                // A subfolder that cannot be read, such as a drive root's System Volume
+                // Information, stops the copy before it starts.
+                string[] Files;
+                try
+                {
+                    Files = Directory.GetFiles(SourcePath, "*", SearchOption.AllDirectories);
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message.ToString());
+                    return;
+                }
+                ProgressBar1.Value = 0;
                 ProgressBar1.Maximum = Convert.ToDouble(Files.Count());
                 List<string> DestinationFilesPaths = new List<string>();
                 //Now In List
@@ -206,10 +223,11 @@ namespace Parallel_Copy
                     // This cuts the selected folder and one separator off the front of the file
                     // path. With "C:\Src" (6 chars) and "C:\Src\a\b.txt", removing 7 chars leaves
                     // "a\b.txt", and a destination "D:\Out" gives "D:\Out\a\b.txt".
+                    // A drive root such as "C:\" already ends in its separator, which is not counted twice.
                     foreach (string item in DestinationList.Items)
                     {
                         //Add File With Full Path To Destination Folder. This For-Loop Is For Folders/Multi-Files
-                        DestinationFilesPaths.Add(Path.Combine(Path.GetFullPath(item), SF.Remove(0, UserSelectedFolder.Length + 1)));
+                        DestinationFilesPaths.Add(Path.Combine(Path.GetFullPath(item), SF.Remove(0, UserSelectedFolder.TrimEnd(Path.DirectorySeparatorChar).Length + 1)));
                     }
 
                     //Copy
@@ -236,39 +254,41 @@ namespace Parallel_Copy
         /// <summary>
         /// Reads the source once and writes each block to every open destination. Only the first
         /// DestinationCount paths are opened, so the count must not exceed the number of paths.
+        /// Returns false once a failed copy has shown its error.
         /// </summary>
-        private static void CopyTheseFile(string SourcePath, List<string> DestinationPaths, int DestinationCount)
+        private static bool CopyTheseFile(string SourcePath, List<string> DestinationPaths, int DestinationCount)
         {
             //Values
-            FileStream Source = File.OpenRead(SourcePath.ToString());
+            FileStream Source = null;
 
             List<FileStream> Dest = new List<FileStream>();
-            for (int i = 0; i < DestinationCount; i++)
-            {
-                try
-                {
-                    //Some Files Are In Deep Directories. Create Them If They Don't Exist.
-                    Dest.Add(new FileStream(DestinationPaths[i], FileMode.Create));
-                }
-                catch
-                {
-                    //Create Directory And Try Again.
-                    Directory.CreateDirectory(Path.GetDirectoryName(DestinationPaths[i]));
-                    // Any failure on the first open leads here. The parent folder is created and
-                    // the open is tried once more. If this also fails, the exception leaves the
-                    // method before the copy starts.
-                    Dest.Add(new FileStream(DestinationPaths[i], FileMode.Create));
-                }
-            }
-            //IOControllers
-            const int BufferSize = 524288;
-            int Count = 0;
-            // 524288 bytes is 512 KiB. A 1,300,000-byte file takes reads of 524288, 524288 and
-            // 251424, and then a read of 0 ends the loop.
-            byte[] Buffer = new byte[BufferSize];
-
             try
             {
+                Source = File.OpenRead(SourcePath.ToString());
+                for (int i = 0; i < DestinationCount; i++)
+                {
+                    try
+                    {
+                        //Some Files Are In Deep Directories. Create Them If They Don't Exist.
+                        Dest.Add(new FileStream(DestinationPaths[i], FileMode.Create));
+                    }
+                    catch
+                    {
+                        //Create Directory And Try Again.
+                        Directory.CreateDirectory(Path.GetDirectoryName(DestinationPaths[i]));
+                        // Any failure on the first open leads here. The parent folder is created and
+                        // the open is tried once more. If this also fails, the catch below shows the
+                        // error before the copy starts.
+                        Dest.Add(new FileStream(DestinationPaths[i], FileMode.Create));
+                    }
+                }
+                //IOControllers
+                const int BufferSize = 524288;
+                int Count = 0;
+                // 524288 bytes is 512 KiB. A 1,300,000-byte file takes reads of 524288, 524288 and
+                // 251424, and then a read of 0 ends the loop.
+                byte[] Buffer = new byte[BufferSize];
+
                 //Copy File In Parallel
                 while ((Count = Source.Read(Buffer, 0, BufferSize)) != 0)
                 {
@@ -282,20 +302,22 @@ namespace Parallel_Copy
             }
             catch
             {
-                // The error is shown here and not rethrown, so the caller's Join returns normally
-                // and its "Done!" message still follows.
+                // The error is shown here and not rethrown, so the caller's Join returns normally;
+                // false tells it to leave out its "Done!" message.
                 MessageBox.Show("Error In Copying The File(s)");
+                return false;
             }
             finally
             {
                 //IO Clean Up
-                Source.Dispose();
+                Source?.Dispose();
                 // Disposing flushes each destination and closes it, even after a failed write.
                 foreach (FileStream item in Dest)
                 {
                     item.Dispose();
                 }
             }
+            return true;
         }
     }
 }
