@@ -77,7 +77,8 @@ namespace Parallel_Copy
                 RemoveDestination.IsEnabled = true;
                 // Kept apart from SourcePath so its length can be used to cut each file's relative
                 // path.
-                UserSelectedFolder = fbd.SelectedPath.ToString();
+                // A drive root such as "C:\" loses its trailing separator, which is not counted twice.
+                UserSelectedFolder = fbd.SelectedPath.ToString().TrimEnd(Path.DirectorySeparatorChar);
                 fbd.Dispose();
                 DestinationList.Items.Clear();
                 NumberOfDestinations = 0;
@@ -223,11 +224,10 @@ namespace Parallel_Copy
                     // This cuts the selected folder and one separator off the front of the file
                     // path. With "C:\Src" (6 chars) and "C:\Src\a\b.txt", removing 7 chars leaves
                     // "a\b.txt", and a destination "D:\Out" gives "D:\Out\a\b.txt".
-                    // A drive root such as "C:\" already ends in its separator, which is not counted twice.
                     foreach (string item in DestinationList.Items)
                     {
                         //Add File With Full Path To Destination Folder. This For-Loop Is For Folders/Multi-Files
-                        DestinationFilesPaths.Add(Path.Combine(Path.GetFullPath(item), SF.Remove(0, UserSelectedFolder.TrimEnd(Path.DirectorySeparatorChar).Length + 1)));
+                        DestinationFilesPaths.Add(Path.Combine(Path.GetFullPath(item), SF.Remove(0, UserSelectedFolder.Length + 1)));
                     }
 
                     //Copy
