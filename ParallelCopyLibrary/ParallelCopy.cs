@@ -64,7 +64,7 @@ namespace ParallelCopyLibrary {
             FileStream sourceFileStream = null;
             List<FileStream> destinationFileStreams = new List<FileStream>();
             try {
-                sourceFileStream = File.OpenRead(SourcePath.ToString());
+                sourceFileStream = File.OpenRead(SourcePath);
                 for (int i = 0; i < DestinationPaths.Count; ++i) {
                     try {
                         destinationFileStreams.Add(new FileStream(DestinationPaths[i], FileMode.Create));

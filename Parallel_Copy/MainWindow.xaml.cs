@@ -51,9 +51,9 @@ namespace Parallel_Copy
             var result = openFileDialog1.ShowDialog();
             if (result == true)
             {
-                SourcePath = openFileDialog1.FileName.ToString();
+                SourcePath = openFileDialog1.FileName;
                 IsFolderSelected = false;
-                SourcePathTextBox.Text = SourcePath.ToString();
+                SourcePathTextBox.Text = SourcePath;
                 AddDestinationButton.IsEnabled = true;
                 RemoveDestination.IsEnabled = true;
                 DestinationList.Items.Clear();
@@ -70,15 +70,15 @@ namespace Parallel_Copy
             FolderBrowserDialog fbd = new FolderBrowserDialog();
             if (fbd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                SourcePath = fbd.SelectedPath.ToString();
+                SourcePath = fbd.SelectedPath;
                 IsFolderSelected = true;
-                SourcePathTextBox.Text = SourcePath.ToString();
+                SourcePathTextBox.Text = SourcePath;
                 AddDestinationButton.IsEnabled = true;
                 RemoveDestination.IsEnabled = true;
                 // Kept apart from SourcePath so its length can be used to cut each file's relative
                 // path.
                 // A drive root such as "C:\" loses its trailing separator, which is not counted twice.
-                UserSelectedFolder = fbd.SelectedPath.ToString().TrimEnd(Path.DirectorySeparatorChar);
+                UserSelectedFolder = fbd.SelectedPath.TrimEnd(Path.DirectorySeparatorChar);
                 fbd.Dispose();
                 DestinationList.Items.Clear();
                 NumberOfDestinations = 0;
@@ -104,7 +104,7 @@ namespace Parallel_Copy
                     FolderBrowserDialog fbd = new FolderBrowserDialog();
                     if (fbd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                     {
-                        DestinationList.Items.Add(fbd.SelectedPath.ToString());
+                        DestinationList.Items.Add(fbd.SelectedPath);
                         fbd.Dispose();
                         NumberOfDestinations++;
                         if (NumberOfDestinations > 4 || NumberOfDestinations == 4)
@@ -125,12 +125,12 @@ namespace Parallel_Copy
                     {
                         // Compares only the extensions, with an exact, case-sensitive match. For
                         // example, ".TXT" and ".txt" are rejected as different.
-                        if (System.IO.Path.GetExtension(dialog.FileName.ToString()) != System.IO.Path.GetExtension(SourcePath.ToString()))
+                        if (Path.GetExtension(dialog.FileName) != Path.GetExtension(SourcePath))
                         {
                             MessageBox.Show("Source And Destination File Extensions Are Not A Match.");
                             return;
                         }
-                        DestinationList.Items.Add(dialog.FileName.ToString());
+                        DestinationList.Items.Add(dialog.FileName);
                         NumberOfDestinations++;
                     }
                 }
@@ -167,7 +167,7 @@ namespace Parallel_Copy
                     List<string> DestPaths = new List<string>();
                     foreach (string item in DestinationList.Items)
                     {
-                        DestPaths.Add(item.ToString());
+                        DestPaths.Add(item);
                     }
 
                     //Copy
@@ -192,7 +192,7 @@ namespace Parallel_Copy
                 }
                 catch (Exception ex)
                 {
-                    MessageBox.Show(ex.Message.ToString());
+                    MessageBox.Show(ex.Message);
                 }
             }
             else
@@ -208,11 +208,11 @@ namespace Parallel_Copy
                 }
                 catch (Exception ex)
                 {
-                    MessageBox.Show(ex.Message.ToString());
+                    MessageBox.Show(ex.Message);
                     return;
                 }
                 ProgressBar1.Value = 0;
-                ProgressBar1.Maximum = Convert.ToDouble(Files.Count());
+                ProgressBar1.Maximum = Files.Length;
                 List<string> DestinationFilesPaths = new List<string>();
                 //Now In List
 
@@ -264,7 +264,7 @@ namespace Parallel_Copy
             List<FileStream> Dest = new List<FileStream>();
             try
             {
-                Source = File.OpenRead(SourcePath.ToString());
+                Source = File.OpenRead(SourcePath);
                 for (int i = 0; i < DestinationCount; i++)
                 {
                     try
