@@ -29,6 +29,8 @@ namespace ParallelCopyLibrary {
         private static void CopyThisFolder(string SourcePath, List<string> DestinationPaths) {
             string[] allFilesInSource = Directory.GetFiles(SourcePath, "*", SearchOption.AllDirectories);
             List<string> newDestinationPaths = new List<string>();
+            // A trailing separator, as on a drive root, is not counted twice.
+            int relativePathStart = SourcePath.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar).Length + 1;
             foreach(string entry in allFilesInSource) 
             {
                 newDestinationPaths.Clear();
@@ -37,7 +39,7 @@ namespace ParallelCopyLibrary {
                     // Each target is the full destination path joined with the source-relative
                     // part; for source C:\a and file C:\a\b\x.txt, destination D:\out gives
                     // D:\out\b\x.txt.
-                    newDestinationPaths.Add(Path.Combine(Path.GetFullPath(d), entry.Remove(0, SourcePath.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar).Length+1)));
+                    newDestinationPaths.Add(Path.Combine(Path.GetFullPath(d), entry.Remove(0, relativePathStart)));
                 }
                 CopyTheseFile(entry, newDestinationPaths);
             }
